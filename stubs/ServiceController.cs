@@ -23,14 +23,18 @@ namespace System.ServiceProcess
 
         public string ServiceName { get; private set; }
 
+        private string FilePath
+        {
+            get { return Path.Combine(Folder, ServiceName); }
+        }
+
         public ServiceControllerStatus Status
         {
             get
             {
-                var path = Path.Combine(Folder, ServiceName);
-                if (!File.Exists(path))
+                if (!File.Exists(FilePath))
                     throw new InvalidOperationException("Service " + ServiceName + " was not found on computer '.'.");
-                return (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), File.ReadAllText(path).Trim());
+                return (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), File.ReadAllText(FilePath).Trim());
             }
         }
 
@@ -75,7 +79,7 @@ namespace System.ServiceProcess
         {
             // Reading Status first throws, as the real class does, for a service that is not installed.
             if (Status != status)
-                File.WriteAllText(Path.Combine(Folder, ServiceName), status.ToString());
+                File.WriteAllText(FilePath, status.ToString());
         }
     }
 }

@@ -22,7 +22,6 @@ namespace Radius.CustomActions.Tests
             var name = "rsleep" + new Random().Next(100000);
             var program = Path.Combine(NewFolder(), name);
             File.Copy("/bin/sleep", program);
-            Process.Start("chmod", "+x " + program).WaitForExit();
             var first = Process.Start(program, "60");
             var second = Process.Start(program, "60");
 
