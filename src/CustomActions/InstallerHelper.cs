@@ -19,20 +19,20 @@ namespace Radius.CustomActions
 
         private static MessageResult ResetProgressBar(Session session, int totalStatements)
         {
-            Record record2 = new Record(3);
-            record2[1] = 0;
-            record2[2] = totalStatements;
-            record2[3] = 0;
-            return session.Message(InstallMessage.Progress, record2);
+            Record record = new Record(3);
+            record[1] = 0;
+            record[2] = totalStatements;
+            record[3] = 0;
+            return session.Message(InstallMessage.Progress, record);
         }
 
         private static MessageResult IncrementProgressBar(Session session, int progressPercentage)
         {
-            Record record2 = new Record(3);
-            record2[1] = 2;
-            record2[2] = progressPercentage;
-            record2[3] = 0;
-            return session.Message(InstallMessage.Progress, record2);
+            Record record = new Record(3);
+            record[1] = 2;
+            record[2] = progressPercentage;
+            record[3] = 0;
+            return session.Message(InstallMessage.Progress, record);
         }
     }
 }
