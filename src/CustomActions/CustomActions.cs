@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Microsoft.Deployment.WindowsInstaller;
-using Application = System.Windows.Forms.Application;
 
 namespace Radius.CustomActions
 {
@@ -113,10 +112,9 @@ namespace Radius.CustomActions
                 if (!string.IsNullOrEmpty(processFilePath) && File.Exists(processFilePath))
                 {
                     var psi = new ProcessStartInfo();
-                    var workingDirectory = new  FileInfo(processFilePath).Directory.FullName;
                     psi.FileName = processFilePath;
-                    psi.WorkingDirectory = workingDirectory;
-                    var process = Process.Start(psi);
+                    psi.WorkingDirectory = new FileInfo(processFilePath).Directory.FullName;
+                    Process.Start(psi);
                 }
             }
             catch (Exception ex)
