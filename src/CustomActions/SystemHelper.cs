@@ -123,16 +123,9 @@ namespace Radius.CustomActions
 
         public static ServiceControllerStatus GetServiceStatus(string serviceName)
         {
-            try
+            using (var controller = new ServiceController(serviceName))
             {
-                using (var controller = new ServiceController(serviceName))
-                {
-                    return controller.Status;
-                }
-            }
-            catch (Exception)
-            {
-                throw;
+                return controller.Status;
             }
         }
     }
